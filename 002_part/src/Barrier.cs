@@ -9,7 +9,7 @@ public class Barrier : MonoBehaviour
 	private GameController gameController;
 	
 	
-	void  Start ()
+	public void  Start ()
 	{
 		gameController = (GameController)GameObject.FindGameObjectWithTag("GameController").GetComponent(typeof(GameController));
 		((GameController)gameController.GetComponent(typeof(GameController))).AddBarrier(this);

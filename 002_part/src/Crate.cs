@@ -11,7 +11,7 @@ public class Crate : MonoBehaviour
 	
 	private GameObject gameController;
 
-	void  Start ()
+	public void  Start ()
 	{
 		gameController = GameObject.FindGameObjectWithTag("GameController");
 		((GameController)gameController.GetComponent(typeof(GameController))).AddCrate(this);

@@ -11,7 +11,7 @@ public class CrateTNT : MonoBehaviour
 	
 	private GameController gameController;
 	
-	void  Start ()
+	public void  Start ()
 	{
 		gameController = (GameController)GameObject.FindGameObjectWithTag("GameController").GetComponent(typeof(GameController));
 		gameController.AddTNT(this);

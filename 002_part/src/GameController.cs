@@ -815,48 +815,48 @@ public class GameController : MonoBehaviour
             tutorialDlg.cancelBtn.gameObject.SetActive(false);
             switch (num)
             {
-                case TutorialType.EnterLevel:
+                case TutorialType.Auto:
                     tutorialDlg.Init(Resume, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText01"));
                     tutorialDlg.SetTex(0);
                     break;
-                case TutorialType.CenterWayPoint:
+                case TutorialType.Jump:
                     tutorialDlg.Init(ShowJumpBtn, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText02"));
                     tutorialDlg.SetTex(1);
                     break;
-                case TutorialType.SideWayPoint:
+                case TutorialType.JumpHigh:
                     tutorialDlg.Init(ShowJumpBtn, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText03"));
                     tutorialDlg.SetTex(2);
                     break;
-                case TutorialType.RollerRampPoint:
+                case TutorialType.AirJump:
                     tutorialDlg.Init(ShowJumpBtn, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText04"));
                     tutorialDlg.SetTex(3);
                     break;
-                case TutorialType.DashPad:
+                case TutorialType.GetUp:
                     tutorialDlg.Init(Resume, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText05"));
                     tutorialDlg.SetTex(4);
                     break;
-                case TutorialType.RampPad:
+                case TutorialType.LR:
                     tutorialDlg.Init(Resume, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText06"));
                     tutorialDlg.SetTex(5);
                     break;
-                case TutorialType.GoldenCarrot:
+                case TutorialType.Swing:
                     tutorialDlg.Init(Resume, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText07"));
                     tutorialDlg.SetTex(6);
                     break;
-                case TutorialType.ItemBoost:
+                case TutorialType.Boost:
                     tutorialDlg.Init(ShowBoostBtn, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText08plus"));
                     tutorialDlg.SetTex(7);
                     break;
-                case TutorialType.ItemTeleport:
+                case TutorialType.Teleport:
                     tutorialDlg.Init(ShowTeleportBtn, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText09plus"));
                     tutorialDlg.SetTex(8);
                     break;
-                case TutorialType.ItemReborn:
+                case TutorialType.Reborn:
                     AddRebornItem(2);
                     tutorialDlg.Init(Resume, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText10plus"));
                     tutorialDlg.SetTex(9);
                     break;
-                case TutorialType.ItemShield:
+                case TutorialType.More:
                     tutorialDlg.Init(ShowShieldBtn, CloseAllDlg, TextManager.Get("instructionsLabel"), TextManager.Get("instructionsText11plus"));
                     tutorialDlg.SetTex(10);
                     break;
@@ -1697,6 +1697,8 @@ public class GameController : MonoBehaviour
 
         if (PlayerPrefs.GetInt(Application.loadedLevelName + "BestScore") < score)
             PlayerPrefs.SetInt(Application.loadedLevelName + "BestScore", score);
+        if (raceTime < previousBestTime)
+            PlayerPrefs.SetFloat(Application.loadedLevelName + "BestTime", raceTime);
 
         yield return new WaitForSeconds(4);
         StartCoroutine(TrouphyAnim());
@@ -2080,7 +2082,7 @@ public class GameController : MonoBehaviour
 
                     PlayerPrefs.SetInt("FirstHitTNT",0);
                 
-                    GoToInsructions(TutorialType.ItemShield);
+                    GoToInsructions(TutorialType.More);
                     isKilling = false;
                     return;
                 }
@@ -2413,7 +2415,7 @@ public class GameController : MonoBehaviour
 
     public virtual void UnlockTimeMode()
     {
-        PlayerPrefs.SetInt("UnlockTimeMode", 1);
+        PlayerPrefs.SetInt("UnlockedTimeMode", 1);
     }
 
     public virtual void UnlockAlwaysReborn()

@@ -842,7 +842,7 @@ public class PlayerController : MonoBehaviour
         {
             // Stunt score is flips × airTime × 30, at least 1. For example, 2 flips in 1.5 s gives
             // 90.
-            gameController.SendMessage("AddStuntScore", Mathf.Clamp(flips * airTime * 30, 1, Mathf.Infinity));
+            gameController.SendMessage("AddStuntScore", (int)Mathf.Clamp(flips * airTime * 30, 1, Mathf.Infinity));
             audio.PlayOneShot(speedBoost);
             StartCoroutine("SpeedBoost", new float[]{
                 100,
@@ -865,7 +865,7 @@ public class PlayerController : MonoBehaviour
         {
             // A perfect landing scores flips × airTime × 100 with no floor. For example, 2 flips
             // in 1.5 s gives 300.
-            gameController.SendMessage("AddStuntScore", (flips * airTime) * 100);
+            gameController.SendMessage("AddStuntScore", (int)((flips * airTime) * 100));
             audio.PlayOneShot(speedBoost);
             StartCoroutine("SpeedBoost", new float[]{
                 120f,
@@ -1014,7 +1014,7 @@ public class PlayerController : MonoBehaviour
             isFirstSwing = false;
             PlayerPrefs.SetInt("FirstSwing", 0);
             // Shows the zipline tutorial once; the flag is stored in PlayerPrefs.
-            gameController.SendMessage("GoToInsructions", RollerRally.TutorialType.ZiplineTutorial);
+            gameController.SendMessage("GoToInsructions", RollerRally.TutorialType.Swing);
         }
     }
     public virtual void RacePosition(int i)
@@ -1088,7 +1088,7 @@ public class PlayerController : MonoBehaviour
                     {
                         isFirstBadLanding = false;
                         PlayerPrefs.SetInt("FirstBadLanding", 0);
-                        gameController.SendMessage("GoToInsructions", RollerRally.TutorialType.BadLandingTutorial);
+                        gameController.SendMessage("GoToInsructions", RollerRally.TutorialType.GetUp);
                     }
                 }
                 model.Play("JumpUpLoop_Anim", PlayMode.StopAll);

@@ -16,5 +16,6 @@ namespace RollerRally
         Teleport,
         Reborn,
         More,
+        None,
     }
 }

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>A game started on a scene from a fresh data folder, driven by the host's commands.</summary>
+    public sealed class Play
+    {
+        public string Data { get; }
+
+        public Play(string scene, Action<string> before = null, params (string key, string value)[] online)
+        {
+            Data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Data);
+            before?.Invoke(Data);
+            Session.Start(scene, Data, online.ToDictionary(o => o.key, o => o.value));
+        }
+
+        /// <summary>Starts on a scene with saved data already there, as a later start of the game would.</summary>
+        public static Play With(string scene, Action saved, params (string key, string value)[] online) =>
+            new Play(scene, data => { Engine.Reset(data); saved(); }, online);
+
+        public string Do(params string[] commands) => string.Join("\n", commands.Select(Session.Run));
+
+        public static void NoExceptions() => Assert.Empty(Engine.Exceptions.Select(e => e.ToString()));
+    }
+}
