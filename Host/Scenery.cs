@@ -70,7 +70,8 @@ namespace Host
             field == "storyboards" ? 10 : field == "tutorialTex" || field == "instructionTexs" ? 12 :
             field == "countDownNums" || field == "trophyTexs" ? 3 : 4;
 
-        public static void Fill(Component owner)
+        /// <summary>Fills the empty serialized fields; the objects go under the owner, or under the given layer.</summary>
+        public static void Fill(Component owner, Transform layer = null)
         {
             if (!(owner is MonoBehaviour)) return;
             for (Type t = owner.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
@@ -80,12 +81,12 @@ namespace Host
                     Type ft = f.FieldType;
                     if (Fillable(ft))
                     {
-                        if (!(f.GetValue(owner) as UnityEngine.Object)) f.SetValue(owner, Make(ft, f.Name, owner, 0));
+                        if (!(f.GetValue(owner) as UnityEngine.Object)) f.SetValue(owner, Make(ft, f.Name, owner, 0, layer));
                     }
                     else if (ft.IsArray && Fillable(ft.GetElementType()) && f.GetValue(owner) == null)
                     {
                         var a = Array.CreateInstance(ft.GetElementType(), Size(f.Name));
-                        for (int i = 0; i < a.Length; i++) a.SetValue(Make(ft.GetElementType(), f.Name + i, owner, i), i);
+                        for (int i = 0; i < a.Length; i++) a.SetValue(Make(ft.GetElementType(), f.Name + i, owner, i, layer), i);
                         f.SetValue(owner, a);
                     }
                 }
@@ -94,12 +95,13 @@ namespace Host
         static bool Fillable(Type t) => typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject) || t == typeof(Texture) ||
             t == typeof(Texture2D) || t == typeof(Material) || t == typeof(AudioClip) || t == typeof(Font) || t == typeof(GUISkin) || t == typeof(TextAsset);
 
-        static UnityEngine.Object Make(Type type, string name, Component owner, int index)
+        static UnityEngine.Object Make(Type type, string name, Component owner, int index, Transform layer)
         {
-            Transform at = owner.transform;
+            Transform at = layer ?? owner.transform;
             if (type == typeof(GameObject)) return Obj(name, at);
             if (type == typeof(Transform))
-                return Obj(name, at.parent, at.localPosition.x, at.localPosition.y - 50, at.localPosition.z).transform;
+                return layer != null ? Obj(name, layer, 0, -50).transform
+                    : Obj(name, at.parent, at.localPosition.x, at.localPosition.y - 50, at.localPosition.z).transform;
             if (typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = Obj(name, at, collider: !typeof(Collider).IsAssignableFrom(type));

@@ -71,7 +71,7 @@ namespace Host
             GameObject storeObject = Obj("store", null, 100);
             var store = storeObject.AddComponent<Store>();
             Set(store, "menu", cam);
-            Set(store, "allGoods", Goods.Select((g, i) => Script<StoreGood>("Good" + g.pid, storeObject.transform, 0, 0, -2 * i)).ToList());
+            Set(store, "allGoods", Goods.Select((g, i) => Script<StoreGood>("Good" + g.pid, storeObject.transform, 0, 0, 24 - 2 * i)).ToList());
             Set(store, "allGoodData", Goods.Select(g => new Good
             {
                 pid = g.pid, uiName = "Good" + g.pid, desc = "Good" + g.pid + "Desc", price = g.price,
@@ -92,16 +92,18 @@ namespace Host
                 m.AddComponent<Animation>();
                 return m;
             }).ToArray();
-            menu.characterTurntable = Marker("characterTurntable", 0, 100, 5);
-            menu.obstacle = Script<Hide>("obstacle", cam.transform).gameObject;
+            // The dialogs and buttons are on the interface layer, which a camera of its own shows.
+            Transform ui = Obj("UI", collider: false).transform;
+            menu.obstacle = Script<Hide>("obstacle", ui).gameObject;
             menu.storeUI = Script<Dlg>("storeUI", null, 100);
+            menu.characterTurntable = Marker("characterTurntable", 0, 100, 5);
             menu.mapTop = Marker("mapTop", 0, 0, 5 * Levels.Length + 10);
             menu.mapBottom = Marker("mapBottom", 0, 0, -10);
             menu.mapCamPos = Marker("mapCamPos", 0, 0, 0);
             menu.storeTop = Marker("storeTop", 100, 0, 30);
             menu.storeBottom = Marker("storeBottom", 100, 0, -40);
             menu.storeCamPos = Marker("storeCamPos", 100, 0, 0);
-            Fill(menu);
+            Fill(menu, ui);
 
             GameObject share = Obj("ShareSDK");
             var sdk = share.AddComponent<cn.sharesdk.unity3d.ShareSDK>();

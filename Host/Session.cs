@@ -173,17 +173,17 @@ namespace Host
             go.GetComponents<Component>().FirstOrDefault(c => c is Dlg || c is Btn || c is global::Hide);
 
         /// <summary>
-        /// What shows: each dialog and button in the camera's view and not at its hide position (nor
+        /// What shows: each dialog and button on the interface layer or in the camera's view, not at its hide position (nor
         /// inside a hidden dialog), with its texts and its shown buttons; then the GUI drawn last frame.
         /// </summary>
         static void Screen()
         {
-            Camera cam = Camera.main;
+            Camera cam = Camera.main ?? Engine.Scene().Select(g => g.camera).FirstOrDefault(c => c && c.enabled && c.gameObject.activeInHierarchy);
             foreach (GameObject go in Engine.Scene().Where(g => g.activeInHierarchy))
             {
                 Component ui = Dialog(go);
                 if (ui == null || !Shown(ui) || (ui is Btn && Outer(go.transform) != null)) continue;
-                if (cam && Math.Abs(go.transform.position.x - cam.transform.position.x) > 50) continue;
+                if (cam && go.transform.root.name != "UI" && !InView(cam.transform.position, go.transform.position)) continue;
                 var texts = new List<string>();
                 var buttons = new List<string>();
                 Collect(go.transform, texts, buttons, true);
@@ -192,6 +192,9 @@ namespace Host
             }
             foreach (string drawn in GUI.LastFrame) Say("gui " + drawn);
         }
+
+        static bool InView(Vector3 cam, Vector3 at) =>
+            Math.Abs(at.x - cam.x) <= 50 && Math.Abs(at.y - cam.y) <= 30 && Math.Abs(at.z - cam.z) <= 30;
 
         static Component Outer(Transform t)
         {

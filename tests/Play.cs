@@ -26,6 +26,18 @@ namespace Tests
         public static Play With(string scene, Action saved, params (string key, string value)[] online) =>
             new Play(scene, data => { Engine.Reset(data); saved(); }, online);
 
+        /// <summary>A start on a day already played: no daily reward.</summary>
+        public static Play Returning(string scene, Action saved = null, params (string key, string value)[] online) =>
+            With(scene, () =>
+            {
+                PlayerPrefs.SetInt("KeepPlayDays", 3);
+                PlayerPrefs.SetString("LastPlayDay", DateTime.Now.Date.ToShortDateString());
+                saved?.Invoke();
+            }, online);
+
+        public static T Get<T>(string path) where T : Component => GameObject.Find(path).GetComponent<T>();
+        public static string Text(string path) => Get<TextMesh>(path).text;
+
         public string Do(params string[] commands) => string.Join("\n", commands.Select(Session.Run));
 
         public static void NoExceptions() => Assert.Empty(Engine.Exceptions.Select(e => e.ToString()));

@@ -1,7 +1,8 @@
 // Stand-in for the iTween tweening plug-in: MoveTo, ScaleTo and RotateTo, with a hash or with target and
 // time. A tween moves its object toward the target each frame over its time (unscaled with
 // ignoretimescale, local with islocal) with its easing, replaces a running tween of the same kind on
-// that object, and ends exactly on the target.
+// that object (one that has taken a step; two begun in the same frame both run, the later one on top),
+// and ends exactly on the target.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -15,7 +16,7 @@ namespace ITween
         string kind;
         Vector3 from, to;
         float duration, elapsed;
-        bool unscaled, local;
+        bool unscaled, local, running;
         EaseType ease = EaseType.easeOutExpo;
 
         public static Hashtable Hash(params object[] args)
@@ -33,7 +34,7 @@ namespace ITween
         static void Begin(GameObject target, string kind, string key, Hashtable args)
         {
             foreach (Component c in target.components)
-                if (c is iTween t && t.kind == kind) { t.kind = null; Destroy(t); }
+                if (c is iTween t && t.kind == kind && t.running) { t.kind = null; Destroy(t); }
             var tween = target.AddComponent<iTween>();
             tween.kind = kind;
             tween.local = args["islocal"] is bool l && l;
@@ -69,6 +70,7 @@ namespace ITween
         void Update()
         {
             if (kind == null) return;
+            running = true;
             elapsed += unscaled ? Engine.Step : Time.deltaTime;
             float p = duration <= 0 ? 1 : Mathf.Clamp01(elapsed / duration);
             if (p >= 1)
