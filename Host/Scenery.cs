@@ -11,7 +11,7 @@ namespace Host
     /// audio source, and every serialized field of an engine object type filled with a blank object
     /// named after the field, placed under its owner (position markers of type Transform beside it).
     /// </summary>
-    static class Scenery
+    public static class Scenery
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 

@@ -192,7 +192,7 @@ namespace Host
             Script<FadeTexture>("FadeTexture", null, 160);
             Script<WakeFollow>("WakeFollow", null, 150, -1, set: w => w.ship = plane.transform);
             Script<DestroyAfter>("DestroyAfter", null, 170);
-            Script<Portal>("Portal", null, 480, set: p => p.targetPos = Marker("portalTarget", 0, 0, 0));
+            if (endless) Script<Portal>("Portal", null, 480, set: p => p.targetPos = Marker("portalTarget", 0, 0, 0));
         }
 
         static void End()

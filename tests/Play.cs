@@ -35,6 +35,18 @@ namespace Tests
                 saved?.Invoke();
             }, online);
 
+        /// <summary>A level started with a quick restart: no title, no countdown, the race runs at once.</summary>
+        public static Play Racing(string level, Action saved = null)
+        {
+            Play play = With(level, () => { PlayerPrefs.SetInt("QuickRestart", 1); saved?.Invoke(); });
+            play.Do("wait 0.2");
+            return play;
+        }
+
+        public static GameController Game => GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
+        public static PlayerController Player => GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
+        public static object Field(object target, string name) => Scenery.Get(target, name);
+
         public static T Get<T>(string path) where T : Component => GameObject.Find(path).GetComponent<T>();
         public static string Text(string path) => Get<TextMesh>(path).text;
 

@@ -872,7 +872,7 @@ public class GameController : MonoBehaviour
     {
         while (!Input.GetKeyDown(KeyCode.JoystickButton9) && !Input.GetKeyDown(KeyCode.JoystickButton0) && !Input.GetKeyDown(KeyCode.JoystickButton1))
         {
-            yield return new WaitForSeconds(Time.deltaTime);
+            yield return null;
 
             if(Time.timeScale == 1)
                 yield break;

@@ -25,9 +25,9 @@ namespace Umeng
         public static void StartLevel(string level) => Engine.Write("Umeng.GA.StartLevel " + level);
         public static void FinishLevel(string level) => Engine.Write("Umeng.GA.FinishLevel " + level);
         public static void FailLevel(string level) => Engine.Write("Umeng.GA.FailLevel " + level);
-        public static void Use(string item, int amount, double price) => Engine.Write("Umeng.GA.Use " + item + " " + amount + " " + price);
-        public static void Buy(string item, int amount, double price) => Engine.Write("Umeng.GA.Buy " + item + " " + amount + " " + price);
-        public static void Pay(double cash, PaySource source, string item, int amount, double price) =>
+        public static void Use(string item, int amount, float price) => Engine.Write("Umeng.GA.Use " + item + " " + amount + " " + price);
+        public static void Buy(string item, int amount, float price) => Engine.Write("Umeng.GA.Buy " + item + " " + amount + " " + price);
+        public static void Pay(float cash, PaySource source, string item, int amount, float price) =>
             Engine.Write("Umeng.GA.Pay " + cash + " " + source + " " + item + " " + amount + " " + price);
     }
 }

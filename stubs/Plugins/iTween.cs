@@ -1,10 +1,12 @@
 // Stand-in for the iTween tweening plug-in: MoveTo, ScaleTo and RotateTo, with a hash or with target and
 // time. A tween moves its object toward the target each frame over its time (unscaled with
 // ignoretimescale, local with islocal) with its easing, replaces a running tween of the same kind on
-// that object (one that has taken a step; two begun in the same frame both run, the later one on top),
-// and ends exactly on the target.
+// that object (one that has taken a step; two begun in the same frame both run, the later one on top;
+// the same tween asked for again while it runs, as from an Update, goes on undisturbed), and ends
+// exactly on the target.
 using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 namespace ITween
@@ -33,18 +35,21 @@ namespace ITween
 
         static void Begin(GameObject target, string kind, string key, Hashtable args)
         {
-            foreach (Component c in target.components)
-                if (c is iTween t && t.kind == kind && t.running) { t.kind = null; Destroy(t); }
-            var tween = target.AddComponent<iTween>();
-            tween.kind = kind;
-            tween.local = args["islocal"] is bool l && l;
-            tween.unscaled = args["ignoretimescale"] is bool u && u;
-            tween.duration = Convert.ToSingle(args["time"] ?? 1f);
-            object ease = args["easetype"];
-            if (ease is EaseType e) tween.ease = e;
-            else if (ease is string s) tween.ease = (EaseType)Enum.Parse(typeof(EaseType), s);
-            object value = args[key];
-            tween.to = value is Transform tr ? (kind == "move" ? tr.position : tr.eulerAngles) : (Vector3)value;
+            object value = args[key], easing = args["easetype"];
+            bool local = args["islocal"] is bool l && l, unscaled = args["ignoretimescale"] is bool u && u;
+            float duration = Convert.ToSingle(args["time"] ?? 1f);
+            EaseType ease = easing is EaseType e ? e : easing is string s ? (EaseType)Enum.Parse(typeof(EaseType), s) : EaseType.easeOutExpo;
+            Vector3 to = value is Transform tr ? (kind == "move" ? tr.position : tr.eulerAngles) : (Vector3)value;
+            foreach (Component c in target.components.ToList())
+            {
+                if (!(c is iTween t) || t.kind != kind || !t.running) continue;
+                if (t.to == to && t.duration == duration && t.local == local && t.ease == ease) return;
+                t.kind = null;
+                Destroy(t);
+            }
+            iTween tween = target.AddComponent<iTween>();
+            tween.kind = kind; tween.local = local; tween.unscaled = unscaled;
+            tween.duration = duration; tween.ease = ease; tween.to = to;
             tween.from = tween.Current;
         }
 
