@@ -177,7 +177,8 @@ namespace Host
             Script<TutorialZone>("TutorialZone", null, 15, set: z => z.index = TutorialType.Boost);
             Script<Coin>("Coin", null, 30, 1);
             Script<Crate>("Crate", null, 40);
-            Crate ring = Script<Crate>("RingCrate", null, 45, set: c => c.isRing = true);
+            // A ring crate's children are all pieces it flings.
+            Crate ring = Script<Crate>("RingCrate", null, 45, set: c => { c.isRing = true; c.breakVfx = Obj("ringVfx").AddComponent<ParticleSystem>(); });
             for (int i = 0; i < 2; i++) Obj("Piece" + i, ring.transform).AddComponent<Rigidbody>().isKinematic = true;
             Script<CrateTNT>("CrateTNT", null, 50);
             Script<TNT>("TNT", null, 60);

@@ -50,7 +50,13 @@ namespace Tests
         public static T Get<T>(string path) where T : Component => GameObject.Find(path).GetComponent<T>();
         public static string Text(string path) => Get<TextMesh>(path).text;
 
-        public string Do(params string[] commands) => string.Join("\n", commands.Select(Session.Run));
+        /// <summary>Runs host commands; an exception in the game's code fails the test.</summary>
+        public string Do(params string[] commands)
+        {
+            string said = string.Join("\n", commands.Select(Session.Run));
+            NoExceptions();
+            return said;
+        }
 
         public static void NoExceptions() => Assert.Empty(Engine.Exceptions.Select(e => e.ToString()));
     }
