@@ -12,7 +12,7 @@ namespace Tests
         static Transform Player => Play.Player.transform;
 
         [Fact]
-        public void Second_place_saves_the_medal_the_next_level_and_the_bests_and_counts_up_the_results()
+        public void Finish_and_results_second_place_saves_the_medal_the_next_level_and_the_bests_and_counts_up_the_results()
         {
             var play = Play.Racing("Level_1.1", () => PlayerPrefs.SetInt("TotalCoins", 5));
             play.Do("wait 1", "enter Coin", "enter FinishFlag AI1");
@@ -48,7 +48,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A_medal_is_never_lowered_and_a_slower_time_keeps_the_best()
+        public void Finish_and_results_a_medal_is_never_lowered_and_a_slower_time_keeps_the_best()
         {
             var play = Play.Racing("Level_1.1", () => { PlayerPrefs.SetInt("Level_1.1Unlocked", 3); PlayerPrefs.SetFloat("Level_1.1BestTime", 0.1f); });
             play.Do("enter FinishFlag AI1", "enter FinishFlag AI2", "enter FinishFlag");
@@ -59,7 +59,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Fourth_place_shows_the_fail_dialog_before_the_results_and_back_goes_to_the_map()
+        public void Finish_and_results_fourth_place_shows_the_fail_dialog_before_the_results_and_back_goes_to_the_map()
         {
             var play = Play.Racing("Level_1.1");
             play.Do("enter FinishFlag AI1", "enter FinishFlag AI2", "enter FinishFlag AI3");
@@ -81,7 +81,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Every_third_play_offers_everything_first_and_the_last_level_goes_to_the_end_scene()
+        public void Finish_and_results_every_third_play_offers_everything_first_and_the_last_level_goes_to_the_end_scene()
         {
             var play = Play.Racing("Level_4.5", () => PlayerPrefs.SetInt("PlayedTimes", 2));
             play.Do("enter FinishFlag", "wait 7");
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A_finished_run_is_the_ghost_that_time_trial_replays_instead_of_the_ai()
+        public void Ghost_a_finished_run_is_the_one_that_time_trial_replays_instead_of_the_ai()
         {
             var play = Play.Racing("Level_1.1");
             for (int i = 1; i <= 30; i++)
@@ -122,7 +122,7 @@ namespace Tests
         }
 
         [Fact]
-        public void The_endless_portal_writes_the_ghost_brings_back_the_props_and_the_killer_ghost()
+        public void Ghost_the_endless_portal_writes_the_ghost_brings_back_the_props_and_the_killer_ghost()
         {
             var play = Play.Racing("Level_1.0");
             for (int i = 1; i <= 10; i++)

@@ -11,7 +11,7 @@ namespace Tests
         static Transform Player => Play.Player.transform;
 
         [Fact]
-        public void Spikes_offer_a_reborn_that_an_item_pays_for_at_the_last_reborn_zone()
+        public void Hazards_and_reborn_spikes_offer_a_reborn_that_an_item_pays_for_at_the_last_reborn_zone()
         {
             var play = Play.Racing("Level_1.1", () => { PlayerPrefs.SetInt("RebornItem", 1); PlayerPrefs.SetInt("FirstTimePlayThisLevelLevel_1.1", 0); });
             play.Do("enter RebornZone");
@@ -29,7 +29,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Without_a_reborn_item_the_unpaid_purchase_falls_out_and_restarts_quickly()
+        public void Hazards_and_reborn_without_a_reborn_item_the_unpaid_purchase_falls_out_and_restarts_quickly()
         {
             var play = Play.Racing("Level_1.1");
             play.Do("enter Spikes", "wait 1");
@@ -46,7 +46,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Endless_fall_out_ends_in_the_results_and_keeps_the_best_trip()
+        public void Hazards_and_reborn_endless_fall_out_ends_in_the_results_and_keeps_the_best_trip()
         {
             var play = Play.Racing("Level_1.0", () => PlayerPrefs.SetFloat("Level_1.0BestTrip", 20));
             Player.position = new Vector3(42, 0, 0);
@@ -62,7 +62,7 @@ namespace Tests
         }
 
         [Fact]
-        public void The_first_tnt_gives_a_shield_and_its_tutorial_then_shields_absorb_and_always_reborn_reborns()
+        public void Hazards_and_reborn_the_first_tnt_gives_a_shield_and_its_tutorial_then_shields_absorb_and_always_reborn_reborns()
         {
             var play = Play.Racing("Level_1.1");
             play.Do("enter CrateTNT", "wait 0.5");
@@ -114,15 +114,18 @@ namespace Tests
         public void Pause_restart_reloads_quickly_and_lost_focus_pauses()
         {
             var play = Play.Racing("Level_1.1");
+            Player.position = new Vector3(33, 0, 0);
             play.Do("focus off");
             Assert.Equal(GameDlgState.Pause, Play.Game.GetState());
+            Assert.Equal(0, Time.timeScale);
             play.Do("tap pauseDlg/confirmBtn", "wait 0.2");
+            Assert.Equal(Vector3.zero, Player.position);
             Assert.Equal(1, Time.timeScale);
             Assert.Equal(GameDlgState.GameHUD, Play.Game.GetState());
         }
 
         [Fact]
-        public void A_tutorial_zone_shows_its_page_once_on_the_first_play_and_grants_its_items()
+        public void Tutorials_a_zone_shows_its_page_once_on_the_first_play_and_grants_its_items()
         {
             var play = Play.Racing("Level_1.1");
             play.Do("enter TutorialZone", "wait 0.5");
@@ -143,7 +146,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A_joystick_key_closes_the_tutorial_and_the_zipline_tutorial_shows_once_ever()
+        public void Tutorials_a_joystick_key_closes_the_tutorial_and_the_zipline_tutorial_shows_once_ever()
         {
             var play = Play.Racing("Level_1.1");
             play.Do("enter Swing", "wait 0.5");

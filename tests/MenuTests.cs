@@ -29,7 +29,7 @@ namespace Tests
         }
 
         [Fact]
-        public void First_visit_ever_pans_the_map_from_the_bottom_to_the_top()
+        public void Main_menu_first_visit_ever_pans_the_map_from_the_bottom_to_the_top()
         {
             var play = new Play("Menu");
             play.Do("wait 1", "tap dailyDlg/cancelBtn", "wait 1", "tap startBtn");
@@ -42,7 +42,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Settings_toggle_music_and_sound_options_open_and_escape_steps_back_to_the_quit_dialog()
+        public void Main_menu_settings_toggle_music_and_sound_options_open_and_escape_steps_back_to_the_quit_dialog()
         {
             var play = Play.Returning("Menu");
             play.Do("wait 1", "tap settingBtn", "wait 1");
@@ -161,7 +161,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Back_from_a_race_puts_the_token_on_the_level_and_walks_it_to_the_new_one()
+        public void Map_back_from_a_race_puts_the_token_on_the_level_and_walks_it_to_the_new_one()
         {
             var play = Play.Returning("Menu", () =>
             {
@@ -200,7 +200,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Endless_level_details_show_best_trip_and_confirm_plays()
+        public void Level_details_endless_show_best_trip_and_confirm_plays()
         {
             var play = Play.Returning("Menu", () =>
             {

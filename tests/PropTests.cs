@@ -11,7 +11,7 @@ namespace Tests
         static Rigidbody Body => Play.Player.rigidbody;
 
         [Fact]
-        public void Cannon_snaps_the_player_to_the_barrel_and_launches_it_and_tap_mode_waits_for_a_key()
+        public void Level_props_cannon_snaps_the_player_to_the_barrel_and_launches_it_and_tap_mode_waits_for_a_key()
         {
             var play = Play.Racing("Level_1.1");
             GameObject.Find("Cannon").transform.rotation = Quaternion.Euler(0, 0, -45);
@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Fan_pushes_swing_carries_and_a_jump_leaves_it_and_a_fast_fall_opens_the_speed_gate()
+        public void Level_props_fan_pushes_swing_carries_and_a_jump_leaves_it_and_a_fast_fall_opens_the_speed_gate()
         {
             var play = Play.Racing("Level_1.1", () => PlayerPrefs.SetInt("FirstSwing", 0));
             play.Do("stay Fan");
@@ -61,7 +61,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Barrier_crate_ring_crate_and_tnt_break()
+        public void Level_props_barrier_crate_ring_crate_and_tnt_break()
         {
             var play = Play.Racing("Level_1.1");
             Barrier barrier = Play.Get<Barrier>("Barrier");
@@ -90,7 +90,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Golden_carrot_is_kept_once_a_level_and_gone_on_the_next_load()
+        public void Level_props_golden_carrot_is_kept_once_a_level_and_gone_on_the_next_load()
         {
             var play = Play.Racing("Level_1.1", () => PlayerPrefs.SetInt("TotalGoldenCarrots", 4));
             string log = play.Do("enter GoldenCarrot");
@@ -108,7 +108,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Ambient_music_loops_plays_random_ambience_then_the_tense_loop_and_the_outros()
+        public void Level_props_ambient_music_loops_plays_random_ambience_then_the_tense_loop_and_the_outros()
         {
             var play = new Play("Splash");
             string log = play.Do("load Level_1.1", "wait 4");
@@ -156,7 +156,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Menu_and_end_scene_props_scale_flash_hide_and_turn()
+        public void Level_props_of_the_menu_and_end_scenes_scale_flash_hide_and_turn()
         {
             var menu = Play.Returning("Menu");
             Transform bg = GameObject.Find("CharacterSelectBG").transform;

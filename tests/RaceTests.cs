@@ -13,7 +13,7 @@ namespace Tests
         const string Jump = "touch 900 100 Began", HoldJump = "touch 900 100 Stationary";
 
         [Fact]
-        public void Race_starts_paused_then_title_countdown_and_the_hud_with_the_items()
+        public void Race_start_is_paused_then_title_countdown_and_the_hud_with_the_items()
         {
             var play = Play.With("Level_1.1", () => { PlayerPrefs.SetInt("BoostItem", 3); PlayerPrefs.SetInt("ShieldItem", 2); });
             play.Do("wait 1");
@@ -37,7 +37,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Quick_restart_skips_the_countdown_once()
+        public void Race_start_quick_restart_skips_the_countdown_once()
         {
             Play.Racing("Level_1.1");
             Assert.Equal(1, Time.timeScale);
@@ -48,7 +48,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Position_label_counts_the_racers_ahead()
+        public void Race_start_position_label_counts_the_racers_ahead()
         {
             var play = Play.Racing("Level_1.1");
             Assert.Equal("4th", Play.Text("hud/title"));
@@ -61,7 +61,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Endless_level_counts_the_trip_in_the_hud()
+        public void Race_start_endless_level_counts_the_trip_in_the_hud()
         {
             var play = Play.Racing("Level_1.0");
             Play.Player.transform.position = new Vector3(12.5f, 0, 0);
@@ -73,7 +73,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Control_choice_sets_the_steering_buttons_and_jump_rotate()
+        public void Control_setup_in_a_race_sets_the_steering_buttons_and_jump_rotate()
         {
             Play.Racing("Level_1.1", () => PlayerPrefs.SetInt("UseButtonControls", 1));
             Assert.True(GameObject.Find("hud/leftBtn") != null);
@@ -92,7 +92,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Touch_on_the_right_jumps_once_on_the_ground_and_once_in_the_air_and_holding_lifts()
+        public void Race_controls_touch_on_the_right_jumps_once_on_the_ground_and_once_in_the_air_and_holding_lifts()
         {
             var play = Play.Racing("Level_1.1");
             play.Do("ground on", Jump);
@@ -111,7 +111,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Hud_items_are_spent_saved_and_act_and_none_left_opens_the_pay_dialog()
+        public void Race_controls_hud_items_are_spent_saved_and_act_and_none_left_opens_the_pay_dialog()
         {
             var play = Play.Racing("Level_1.1", () => { PlayerPrefs.SetInt("BoostItem", 1); PlayerPrefs.SetInt("TeleportItem", 1); });
             string log = play.Do("tap hud/boostBtn");
@@ -134,7 +134,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Shield_item_opens_the_shield_for_five_seconds_and_teleport_in_first_place_is_refused()
+        public void Race_controls_shield_item_opens_the_shield_for_five_seconds_and_teleport_in_first_place_is_refused()
         {
             var play = Play.Racing("Level_1.1", () => { PlayerPrefs.SetInt("ShieldItem", 1); PlayerPrefs.SetInt("TeleportItem", 1); });
             play.Do("tap hud/shieldBtn");
@@ -149,7 +149,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Coins_add_ten_each_and_raise_the_pitch_when_close_together()
+        public void Scoring_coins_add_ten_each_and_raise_the_pitch_when_close_together()
         {
             var play = Play.Racing("Level_1.1");
             play.Do("wait 1", "enter Coin");
@@ -174,7 +174,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Landing_a_flip_upright_scores_a_stunt_and_three_set_the_achievements()
+        public void Scoring_landing_a_flip_upright_scores_a_stunt_and_three_set_the_achievements()
         {
             var play = Play.Racing("Level_1.1");
             Flip(play, Quaternion.identity);
@@ -194,7 +194,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A_landing_on_the_side_is_bad_and_plays_the_imbalanced_voice()
+        public void Scoring_a_landing_on_the_side_is_bad_and_plays_the_imbalanced_voice()
         {
             var play = Play.Racing("Level_1.1");
             play.Do("ground on", Jump, "ground off");

@@ -31,7 +31,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A_paid_answer_grants_what_the_menu_sells()
+        public void Purchases_a_paid_answer_grants_what_the_menu_sells()
         {
             var play = Play.Returning("Menu");
             play.Do("wait 1");
@@ -68,7 +68,7 @@ namespace Tests
         }
 
         [Fact]
-        public void A_paid_answer_in_a_race_grants_the_reborn_the_items_and_everything()
+        public void Purchases_a_paid_answer_in_a_race_grants_the_reborn_the_items_and_everything()
         {
             var play = Play.Racing("Level_1.1", () => PlayerPrefs.SetInt("BoostItem", 1));
             play.Do("enter Spikes", "wait 0.5", "tap payRebornDlg/confirmBtn");
@@ -115,7 +115,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Race_results_share_names_the_level_and_the_position()
+        public void Share_race_results_name_the_level_and_the_position()
         {
             var play = Play.Racing("Level_1.1");
             play.Do("enter FinishFlag AI1", "enter FinishFlag", "wait 8");
@@ -129,7 +129,7 @@ namespace Tests
         }
 
         [Fact]
-        public void With_ads_on_the_menu_shows_an_ad_and_the_ad_button_offers_their_removal()
+        public void Ads_with_the_switch_on_the_menu_shows_an_ad_and_the_ad_button_offers_their_removal()
         {
             var play = Play.Returning("Menu", null, ("AdSwitch", "1"));
             string log = play.Do("wait 1");

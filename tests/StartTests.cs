@@ -81,5 +81,16 @@ namespace Tests
             Assert.Equal("Menu", Application.loadedLevelName);
             Assert.Equal(15, PlayerPrefs.GetInt("GoToMap"));
         }
+
+        [Fact]
+        public void Start_every_scene_builds_and_runs_ten_seconds()
+        {
+            var play = new Play("Splash");
+            foreach (string scene in Host.Scenes.Order)
+            {
+                play.Do("load " + scene, "key Space", "wait 10");
+                Assert.True(Application.loadedLevelName == scene || scene == "Splash" || scene == "IntroNext", scene);
+            }
+        }
     }
 }
