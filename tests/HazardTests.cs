@@ -74,6 +74,11 @@ namespace Tests
             Assert.Equal(1, Time.timeScale);
             Assert.False(GameObject.Find("CrateTNT") != null);
 
+            var replay = Play.Racing("Level_1.1", () => PlayerPrefs.SetInt("FirstTimePlayThisLevelLevel_1.1", 0));
+            replay.Do("enter CrateTNT", "wait 0.1");
+            Assert.True(Play.Player.isInvincible);
+            Assert.Equal(1, Time.timeScale);
+
             var shielded = Play.Racing("Level_1.1", () => { PlayerPrefs.SetInt("FirstHitTNT", 0); PlayerPrefs.SetInt("ShieldItem", 1); });
             shielded.Do("enter CrateTNT", "wait 0.1");
             Assert.Equal(0, PlayerPrefs.GetInt("ShieldItem"));

@@ -2082,6 +2082,7 @@ public class GameController : MonoBehaviour
 
                     PlayerPrefs.SetInt("FirstHitTNT",0);
                 
+                    Time.timeScale = 1;
                     GoToInsructions(TutorialType.More);
                     isKilling = false;
                     return;

@@ -150,7 +150,6 @@ namespace UnityEngine
     public class Collider : Behaviour
     {
         public bool isTrigger;
-        public Rigidbody attachedRigidbody => rigidbody;
     }
 
     public class BoxCollider : Collider { }
@@ -193,7 +192,7 @@ namespace UnityEngine
         Vector3 spin;
         public Vector3 velocity;
         public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
         public Vector3 centerOfMass;
         public RigidbodyConstraints constraints;
         public CollisionDetectionMode collisionDetectionMode;

@@ -50,7 +50,6 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly List<Touch> touchList = new List<Touch>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static bool mouseDown, mouseUp, mouseHeld;
         static GameObject pointerTarget;
         public static Vector3 mousePosition;
@@ -58,8 +57,6 @@ namespace UnityEngine
 
         // The host's side: what the player does in the next frame.
         public static void Press(KeyCode key) { down.Add(key); held.Add(key); inputString += KeyText(key); }
-        public static void Hold(KeyCode key) => held.Add(key);
-        public static void SetAxis(string name, float value) => axes[name] = value;
         public static void AddTouch(Touch t)
         {
             touchList.Add(t);
@@ -106,7 +103,8 @@ namespace UnityEngine
         public static bool GetButtonDown(string button) => button == "Jump" && GetKeyDown(KeyCode.Space);
         public static bool GetButton(string button) => button == "Jump" && GetKey(KeyCode.Space);
         public static bool GetButtonUp(string button) => button == "Jump" && GetKeyUp(KeyCode.Space);
-        public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0;
+        // No joystick or tilt feeds an axis here.
+        public static float GetAxis(string name) => 0;
         public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
         public static Touch[] touches => touchList.ToArray();
         public static int touchCount => touchList.Count;
@@ -114,7 +112,7 @@ namespace UnityEngine
 
         public static void ResetInputAxes()
         {
-            down.Clear(); held.Clear(); up.Clear(); axes.Clear();
+            down.Clear(); held.Clear(); up.Clear();
             mouseDown = mouseUp = mouseHeld = false;
             inputString = "";
         }
