@@ -36,23 +36,14 @@ namespace Host
             return c;
         }
 
-        public static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, Fields);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
+        public static void Set(object target, string field, object value) => Field(target, field).SetValue(target, value);
+        public static object Get(object target, string field) => Field(target, field).GetValue(target);
 
-        public static object Get(object target, string field)
+        // A field of the object's class or of a base class, private ones too.
+        static FieldInfo Field(object target, string field)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, Fields);
-                if (f != null) return f.GetValue(target);
-            }
+                if (t.GetField(field, Fields) is FieldInfo f) return f;
             throw new MissingFieldException(target.GetType().Name, field);
         }
 

@@ -143,16 +143,16 @@ namespace Host
             Script<BlobShadow>("BlobShadow", player.transform, 0, -1);
             Script<EyeBlink>("EyeBlink", body);
 
-            GameObject ghost = Obj("Ghost");
-            ghost.AddComponent<RecordedMovementPlayer>().model = Obj("Model", ghost.transform).AddComponent<Animation>();
+            GameObject Ghost(string ghostName)
+            {
+                GameObject g = Obj(ghostName);
+                g.AddComponent<RecordedMovementPlayer>().model = Obj("Model", g.transform).AddComponent<Animation>();
+                return g;
+            }
+            GameObject ghost = Ghost("Ghost");
             Engine.MakePrefab(ghost);
             var racers = new List<Transform> { player.transform };
-            if (endless)
-            {
-                GameObject killer = Obj("KillerGhost");
-                killer.AddComponent<RecordedMovementPlayer>().model = Obj("Model", killer.transform).AddComponent<Animation>();
-                racers.Add(killer.transform);
-            }
+            if (endless) racers.Add(Ghost("KillerGhost").transform);
             else
                 for (int i = 1; i <= 3; i++) racers.Add(Obj("AI" + i, null, 20 * i, 0, 0, "AI").transform);
 

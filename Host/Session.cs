@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using RollerRally;
 using UnityEngine;
 
@@ -15,7 +14,7 @@ namespace Host
     /// </summary>
     public static class Session
     {
-        static readonly StringBuilder said = new StringBuilder();
+        static readonly List<string> said = new List<string>();
 
         public static void Start(string scene, string dataDir, IDictionary<string, string> online = null)
         {
@@ -33,10 +32,10 @@ namespace Host
             said.Clear();
             string[] a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (a.Length > 0) Do(a[0], a.Skip(1).ToArray());
-            return string.Join("\n", Engine.Log.Skip(from).Concat(said.ToString().Split('\n').Where(l => l.Length > 0)));
+            return string.Join("\n", Engine.Log.Skip(from).Concat(said));
         }
 
-        static void Say(string text) => said.AppendLine(text);
+        static void Say(string text) => said.Add(text);
 
         static void Frames(float seconds)
         {

@@ -232,7 +232,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { hit = default; return false; }
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hit, int layerMask) { hit = default; return false; }
         public static Collider[] OverlapSphere(Vector3 position, float radius) =>
-            Engine.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.collider)
+            Engine.Scene().Where(g => g.activeInHierarchy).Select(g => g.collider)
                 .Where(c => c && c.enabled && Vector3.Distance(c.transform.position, position) <= radius).ToArray();
     }
 }

@@ -68,9 +68,8 @@ namespace UnityEngine
 
         #region objects
         internal static void Register(GameObject go) => objects.Add(go);
-        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(o => !o.destroyed).ToList();
         /// <summary>The objects of the scene (and those kept on load), in the order they were made.</summary>
-        public static IEnumerable<GameObject> Scene() => SceneObjects();
+        public static IEnumerable<GameObject> Scene() => objects.Where(o => !o.destroyed).ToList();
 
         /// <summary>Takes an object and its children out of the scene: it becomes an asset (a prefab).</summary>
         public static void MakePrefab(GameObject go)
@@ -351,10 +350,10 @@ namespace UnityEngine
             }
         }
 
-        static void ForScripts(string message, bool startedOnly = true)
+        static void ForScripts(string message)
         {
             foreach (MonoBehaviour mb in Scripts())
-                if (mb.started || !startedOnly) Call(mb, message);
+                if (mb.started) Call(mb, message);
         }
 
         /// <summary>Runs one frame of the fixed length.</summary>
@@ -429,7 +428,7 @@ namespace UnityEngine
 
         /// <summary>Every active object with a script that takes this message and argument.</summary>
         public static IEnumerable<GameObject> Receivers(string message, object arg) =>
-            SceneObjects().Where(go => go.activeInHierarchy &&
+            Scene().Where(go => go.activeInHierarchy &&
                 go.components.OfType<MonoBehaviour>().Any(c => FindMessage(c.GetType(), message, arg, true) != null));
         #endregion
     }

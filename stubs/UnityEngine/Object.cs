@@ -103,7 +103,7 @@ namespace UnityEngine
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
-            foreach (GameObject go in Engine.SceneObjects())
+            foreach (GameObject go in Engine.Scene())
             {
                 if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
                 Transform t = go.transform;
@@ -115,7 +115,7 @@ namespace UnityEngine
         }
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+            Engine.Scene().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
