@@ -143,6 +143,12 @@ namespace Tests
             killer.position = new Vector3(99, 0, 0);
             play.Do("wait 1.1");
             Assert.InRange(killer.position.x, 0, 5);
+
+            Player.position = new Vector3(300, 0, 0);
+            play.Do("wait 0.1", "enter Portal");
+            string[] lap = File.ReadAllLines(Path.Combine(play.Data, "Level_1.0.txt"));
+            Assert.Equal("0", lap[0].Split(' ')[1]);
+            Assert.DoesNotContain(lap, line => line.Split(' ')[1] == "20");
         }
     }
 }

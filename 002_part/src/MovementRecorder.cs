@@ -7,7 +7,8 @@ using System.IO;
 /// <summary>
 /// Records the player's run for the ghost: one sample each physics step while the race runs, with
 /// the time since the level loaded, the position, the rotation and the animation playing. Finish
-/// writes the run to the level's ghost file, which RecordedMovementPlayer replays.
+/// writes the run since the last Finish to the level's ghost file, which RecordedMovementPlayer
+/// replays, and starts a new recording.
 /// </summary>
 public class MovementRecorder : MonoBehaviour
 {
@@ -33,6 +34,7 @@ public class MovementRecorder : MonoBehaviour
 	public IEnumerator Finish()
 	{
 		File.WriteAllLines(Application.persistentDataPath + "/" + Application.loadedLevelName + ".txt", samples.ToArray());
+		samples.Clear();
 		yield break;
 	}
 }
