@@ -5,7 +5,7 @@ using System.IO;
 namespace Host
 {
     /// <summary>
-    /// The start: dotnet run --project Host -- [SCENE] [--data DIR] [--online KEY=VALUE]…
+    /// The start: dotnet run --project Host -- [SCENE] [--data DIR] [--online KEY=VALUE]… [--platform NAME] [--tv]
     /// Builds scene 0 (Splash) or the named scene, then carries out the commands read from standard
     /// input, one a line, until quit or the end of input, printing the log.
     /// </summary>
@@ -13,20 +13,8 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            string scene = null, data = "data";
-            var online = new Dictionary<string, string>();
-            for (int i = 0; i < args.Length; i++)
-            {
-                if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
-                else if (args[i] == "--online" && i + 1 < args.Length)
-                {
-                    string[] kv = args[++i].Split('=', 2);
-                    online[kv[0]] = kv.Length > 1 ? kv[1] : "";
-                }
-                else scene = args[i];
-            }
             UnityEngine.Engine.Output = Console.WriteLine;
-            Session.Start(scene, Path.GetFullPath(data), online);
+            Start(args);
             string line;
             while (!UnityEngine.Engine.QuitRequested && (line = Console.ReadLine()) != null)
             {
@@ -38,6 +26,29 @@ namespace Host
                 if (said.Length > 0) Console.WriteLine(said);
             }
             return 0;
+        }
+
+        /// <summary>Starts the game as the start line's arguments say.</summary>
+        public static void Start(string[] args)
+        {
+            string scene = null, data = "data";
+            var online = new Dictionary<string, string>();
+            var platform = UnityEngine.RuntimePlatform.Android;
+            bool tv = false;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else if (args[i] == "--online" && i + 1 < args.Length)
+                {
+                    string[] kv = args[++i].Split('=', 2);
+                    online[kv[0]] = kv.Length > 1 ? kv[1] : "";
+                }
+                else if (args[i] == "--platform" && i + 1 < args.Length)
+                    platform = Enum.Parse<UnityEngine.RuntimePlatform>(args[++i], true);
+                else if (args[i] == "--tv") tv = true;
+                else scene = args[i];
+            }
+            Session.Start(scene, Path.GetFullPath(data), online, platform, tv);
         }
     }
 }

@@ -25,11 +25,14 @@ namespace Host
             ("Reborn", 1), ("Boost", 1), ("Teleport", 1), ("Shield", 1), ("TimeMode", 2), ("RemoveAd", 2),
         };
 
+        /// <summary>The scenes are built as the TV build: the scripts' isHdtvVersion and isTv set.</summary>
+        public static bool Tv;
+
         public static bool Build(string name)
         {
             switch (name)
             {
-                case "Splash": Script<Splash>("Splash"); return true;
+                case "Splash": Script<Splash>("Splash", set: s => s.isHdtvVersion = Tv); return true;
                 case "Intro": Script<Intro>("Intro"); return true;
                 case "IntroNext": Script<IntroNext>("IntroNext"); return true;
                 case "Menu": Menu(); return true;
@@ -82,6 +85,7 @@ namespace Host
             var characterCam = Obj("characterCam", null, 0, 100).AddComponent<Camera>();
             characterCam.enabled = false;
             var menu = cam.AddComponent<Menu>();
+            menu.isHdtvVersion = Tv;
             menu.levelButtons = buttons;
             menu.player = changer;
             menu.store = store;
@@ -137,6 +141,7 @@ namespace Host
             pc.olofPrefab = CharacterPrefab("OlofPrefab");
             pc.gertiePRefab = CharacterPrefab("GertiePrefab");
             pc.jumpSpeed = 10;
+            pc.isTv = Tv;
             pc.rebornPos = Marker("start", 0, 0, 0);
             Fill(pc);
             Script<LandingText>("LandingText", player.transform, 0, 2);
@@ -166,6 +171,7 @@ namespace Host
             gc.levelName = name;
             gc.nextLevelUnlocked = NextLevel(name);
             gc.isEndlessMode = endless;
+            gc.isHdtvVersion = Tv;
             gc.isLastLevelMolten = name == "Level_4.5";
             gc.goldCarrot = carrot.gameObject;
             Fill(gc);

@@ -16,13 +16,15 @@ namespace Host
     {
         static readonly List<string> said = new List<string>();
 
-        public static void Start(string scene, string dataDir, IDictionary<string, string> online = null)
+        public static void Start(string scene, string dataDir, IDictionary<string, string> online, RuntimePlatform platform, bool tv)
         {
             Engine.Reset(dataDir);
+            Application.platform = platform;
+            Scenes.Tv = tv;
             Engine.SceneBuilder = Scenes.Build;
             Engine.Scenes = Scenes.Order;
             Umeng.Analytics.OnlineConfig.Clear();
-            foreach (var kv in online ?? new Dictionary<string, string>()) Umeng.Analytics.OnlineConfig[kv.Key] = kv.Value;
+            foreach (var kv in online) Umeng.Analytics.OnlineConfig[kv.Key] = kv.Value;
             Engine.LoadScene(scene ?? Scenes.Order[0]);
         }
 

@@ -15,12 +15,19 @@ namespace Tests
         public string Data { get; }
 
         public Play(string scene, Action<string> before = null, params (string key, string value)[] online)
+            : this(before, online.SelectMany(o => new[] { "--online", o.key + "=" + o.value }).Prepend(scene).ToArray()) { }
+
+        Play(Action<string> before, string[] args)
         {
             Data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Data);
             before?.Invoke(Data);
-            Session.Start(scene, Data, online.ToDictionary(o => o.key, o => o.value));
+            Program.Start(args.Concat(new[] { "--data", Data }).ToArray());
         }
+
+        /// <summary>Started with the host's start line (SCENE and options), saved data already there.</summary>
+        public static Play Started(Action saved, params string[] args) =>
+            new Play(data => { Engine.Reset(data); saved?.Invoke(); }, args);
 
         /// <summary>Starts on a scene with saved data already there, as a later start of the game would.</summary>
         public static Play With(string scene, Action saved, params (string key, string value)[] online) =>

@@ -134,6 +134,34 @@ namespace Tests
         }
 
         [Fact]
+        public void Race_controls_on_a_desktop_player_are_keys_and_h_hides_the_gui()
+        {
+            var play = Play.Started(() =>
+            {
+                PlayerPrefs.SetInt("QuickRestart", 1);
+                PlayerPrefs.SetInt("BoostItem", 1);
+                PlayerPrefs.SetInt("TeleportItem", 1);
+            }, "Level_1.1", "--platform", "WindowsPlayer");
+            play.Do("wait 0.2", "ground on", "key Space");
+            Assert.InRange(Body.velocity.y, 9.5f, 10.5f);
+            play.Do("key LeftArrow");
+            Assert.True(Body.angularVelocity.z > 0);
+            play.Do("key RightArrow");
+            Assert.True(Body.angularVelocity.z < 0);
+
+            play.Do("key UpArrow", "key DownArrow");
+            Assert.Equal(0, PlayerPrefs.GetInt("BoostItem") + PlayerPrefs.GetInt("TeleportItem"));
+            Assert.Equal(20, Play.Player.transform.position.x, 0);
+            play.Do("key UpArrow", "wait 0.1");
+            Assert.Contains("shows GameController/payBoostDlg", play.Do("screen"));
+
+            play.Do("tap payBoostDlg/cancelBtn", "enter FinishFlag", "wait 4.5");
+            Assert.Contains("gui box [1stBadgeBig]", play.Do("screen"));
+            Assert.DoesNotContain("gui", play.Do("key H", "screen"));
+            Assert.Contains("gui box", play.Do("key H", "screen"));
+        }
+
+        [Fact]
         public void Race_controls_shield_item_opens_the_shield_for_five_seconds_and_teleport_in_first_place_is_refused()
         {
             var play = Play.Racing("Level_1.1", () => { PlayerPrefs.SetInt("ShieldItem", 1); PlayerPrefs.SetInt("TeleportItem", 1); });

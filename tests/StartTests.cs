@@ -37,6 +37,26 @@ namespace Tests
         }
 
         [Fact]
+        public void Splash_of_the_tv_build_shows_the_controller_hint_and_the_joystick_opens_the_current_level()
+        {
+            var play = Play.Started(() =>
+            {
+                PlayerPrefs.SetInt("KeepPlayDays", 3);
+                PlayerPrefs.SetString("LastPlayDay", DateTime.Now.Date.ToShortDateString());
+                PlayerPrefs.SetInt("CurrentLevel", 2);
+                PlayerPrefs.SetInt("Level_1.2Unlocked", 0);
+            }, "--tv");
+            play.Do("wait 2.1");
+            var splash = GameObject.Find("Splash").GetComponent<Splash>();
+            Assert.True(splash.recommendController.enabled && !splash.logo.enabled);
+            play.Do("wait 3");
+            Assert.True(!splash.recommendController.enabled && splash.logo.enabled);
+
+            play.Do("wait 4", "key JoystickButton0", "wait 1", "key JoystickButton0", "wait 1");
+            Assert.Contains("shows UI/levelDlg: Beach Run", play.Do("screen"));
+        }
+
+        [Fact]
         public void Intro_shows_the_boards_with_their_sounds_and_sizes_then_loads_the_menu()
         {
             var play = new Play("Intro");

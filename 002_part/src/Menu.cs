@@ -456,9 +456,7 @@ public class Menu : MonoBehaviour
 						state = MenuState.SinglePlayerMap;
 					break;
 				case MenuState.SinglePlayerMap:
-					// CurrentLevel counts from 1, but it is used here as a direct index, so this
-					// clicks the button after the current one and fails on the last level.
-					if(Input.GetKeyDown(KeyCode.JoystickButton9)||Input.GetKeyDown(KeyCode.JoystickButton0)) levelButtons[PlayerPrefs.GetInt("CurrentLevel",1)].SendMessage("Click");
+					if(Input.GetKeyDown(KeyCode.JoystickButton9)||Input.GetKeyDown(KeyCode.JoystickButton0)) levelButtons[PlayerPrefs.GetInt("CurrentLevel",1)-1].SendMessage("Click");
 					break;
 				case MenuState.Settings:
 					if(Input.GetKeyDown(KeyCode.JoystickButton9)||Input.GetKeyDown(KeyCode.JoystickButton0))OnControllerConfirmed();

@@ -103,8 +103,9 @@ namespace UnityEngine
         public static bool GetButtonDown(string button) => button == "Jump" && GetKeyDown(KeyCode.Space);
         public static bool GetButton(string button) => button == "Jump" && GetKey(KeyCode.Space);
         public static bool GetButtonUp(string button) => button == "Jump" && GetKeyUp(KeyCode.Space);
-        // No joystick or tilt feeds an axis here.
-        public static float GetAxis(string name) => 0;
+        // The keyboard's horizontal axis; no joystick or tilt feeds an axis here.
+        public static float GetAxis(string name) => name != "Horizontal" ? 0
+            : (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1 : 0) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1 : 0);
         public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
         public static Touch[] touches => touchList.ToArray();
         public static int touchCount => touchList.Count;
