@@ -30,6 +30,8 @@ namespace Host
 
         public static bool Build(string name)
         {
+            // UmengManager keeps itself across loads, so the analytics session lasts the run: made with the first scene.
+            if (!GameObject.Find("UmengManager")) Script<UmengManager>("UmengManager");
             switch (name)
             {
                 case "Splash": Script<Splash>("Splash", set: s => s.isHdtvVersion = Tv); return true;
@@ -112,7 +114,6 @@ namespace Host
             GameObject share = Obj("ShareSDK");
             var sdk = share.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
             share.AddComponent<InitialShareSDK>().ShareSDK = sdk;
-            Script<UmengManager>("UmengManager");
             Script<CharacterSelectBG>("CharacterSelectBG", null, 0, 100, 10);
             Script<MapScale>("MapScale");
             Script<LevelFlash>("LevelFlash");
@@ -175,6 +176,17 @@ namespace Host
             gc.isLastLevelMolten = name == "Level_4.5";
             gc.goldCarrot = carrot.gameObject;
             Fill(gc);
+            // As the level holds them: the flashes hidden, the landing message off, each count on its button,
+            // the best label on the best mark; Level_1.1 and Level_1.2 without the buttons their tutorials show;
+            // the endless golden carrot waits for the second portal lap.
+            foreach (string flash in new[] { "jumpFlash", "boostFlash", "teleportFlash" }) ((GameObject)Get(gc.hud, flash)).SetActive(false);
+            gc.hud.info.renderer.enabled = false;
+            foreach (string item in new[] { "boost", "teleport", "shield" })
+                ((Component)Get(gc.hud, item + "Num")).transform.parent = ((Component)Get(gc.hud, item + "Btn")).transform;
+            string[] tutorialBtns = name == "Level_1.1" ? new[] { "jumpBtn", "boostBtn" } : name == "Level_1.2" ? new[] { "boostBtn", "teleportBtn" } : new string[0];
+            foreach (string btn in tutorialBtns) ((Component)Get(gc.hud, btn)).gameObject.SetActive(false);
+            ((Component)Get(gc.resultDlg, "bestLabel")).transform.parent = ((GameObject)Get(gc.resultDlg, "bestMark")).transform;
+            carrot.gameObject.SetActive(!endless);
 
             Script<FinishLine>("FinishFlag", null, 500, 0, 0, "FinishFlag");
             Script<LightSpin>("LightSpin", null, 500, 5, 5, "LightSpin");

@@ -56,6 +56,7 @@ namespace Tests
             Assert.Equal(0.1f, PlayerPrefs.GetFloat("Level_1.1BestTime"));
             play.Do("wait 20");
             Assert.False(GameObject.Find("resultDlg/bestMark") != null);
+            Assert.DoesNotContain("Personal best!", play.Do("screen"));
         }
 
         [Fact]
@@ -132,6 +133,7 @@ namespace Tests
             }
             play.Do("enter Coin", "enter Crate", "bump Barrier");
             Assert.Null(GameObject.Find("Coin"));
+            Assert.Null(GameObject.Find("GoldenCarrot"));
             Player.position = new Vector3(480, 0, 0);
             play.Do("enter Portal");
             Assert.Equal(Vector3.zero, Player.position);
@@ -149,6 +151,7 @@ namespace Tests
             string[] lap = File.ReadAllLines(Path.Combine(play.Data, "Level_1.0.txt"));
             Assert.Equal("0", lap[0].Split(' ')[1]);
             Assert.DoesNotContain(lap, line => line.Split(' ')[1] == "20");
+            Assert.NotNull(GameObject.Find("GoldenCarrot"));
         }
     }
 }

@@ -140,7 +140,7 @@ namespace Tests
             play.Do("tap tutorialDlg/confirmBtn", "wait 0.2");
             Assert.Equal(1, Time.timeScale);
             Assert.Equal(3, PlayerPrefs.GetInt("BoostItem"));
-            Assert.Equal("BoostX3", Play.Text("hud/boostNum"));
+            Assert.Equal("BoostX3", Play.Text("boostBtn/boostNum"));
             Assert.True(GameObject.Find("hud/boostFlash") != null);
             Assert.Contains("no contact", play.Do("enter TutorialZone"));
 

@@ -32,7 +32,7 @@ namespace Tests
             log = play.Do("wait 1.1");
             Assert.Contains("audio: coinSound plays startingPistol", log);
             Assert.Equal(1, Time.timeScale);
-            Assert.Contains("shows GameController/hud: BoostX3 | TeleportX0 | ShieldX2 | Score | 4th", play.Do("screen"));
+            Assert.Contains("shows GameController/hud: TeleportX0 | ShieldX2 | Score | 4th [teleportBtn, shieldBtn,", play.Do("screen"));
             Play.NoExceptions();
         }
 
@@ -113,10 +113,10 @@ namespace Tests
         [Fact]
         public void Race_controls_hud_items_are_spent_saved_and_act_and_none_left_opens_the_pay_dialog()
         {
-            var play = Play.Racing("Level_1.1", () => { PlayerPrefs.SetInt("BoostItem", 1); PlayerPrefs.SetInt("TeleportItem", 1); });
+            var play = Play.Racing("Level_1.3", () => { PlayerPrefs.SetInt("BoostItem", 1); PlayerPrefs.SetInt("TeleportItem", 1); });
             string log = play.Do("tap hud/boostBtn");
             Assert.Equal(0, PlayerPrefs.GetInt("BoostItem"));
-            Assert.Equal("BoostX0", Play.Text("hud/boostNum"));
+            Assert.Equal("BoostX0", Play.Text("boostBtn/boostNum"));
             Assert.True(Body.velocity.x >= 2);
             Assert.Contains("Umeng.GA.Use Boost 1 0.33", log);
 

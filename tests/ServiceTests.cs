@@ -70,7 +70,7 @@ namespace Tests
         [Fact]
         public void Purchases_a_paid_answer_in_a_race_grants_the_reborn_the_items_and_everything()
         {
-            var play = Play.Racing("Level_1.1", () => PlayerPrefs.SetInt("BoostItem", 1));
+            var play = Play.Racing("Level_1.3", () => PlayerPrefs.SetInt("BoostItem", 1));
             play.Do("enter Spikes", "wait 0.5", "tap payRebornDlg/confirmBtn");
             Play.Game.purchaseSucceeded("Reborn");
             play.Do("wait 0.2");
@@ -79,7 +79,7 @@ namespace Tests
             Assert.True(Play.Player.isInvincible);
 
             Play.Game.purchaseSucceeded("Boost");
-            Assert.Equal("BoostX4", Play.Text("hud/boostNum"));
+            Assert.Equal("BoostX4", Play.Text("boostBtn/boostNum"));
             Assert.Equal(4, PlayerPrefs.GetInt("BoostItem"));
             Play.Game.purchaseSucceeded("AllScene");
             Assert.Equal(10, PlayerPrefs.GetInt("RebornItem"));
@@ -162,12 +162,13 @@ namespace Tests
             Assert.Contains("Umeng.GA.StartLevel Level_1_1", log);
             Assert.Contains("Lumos.Event Character Selected: 0", log);
             Play.Game.purchaseSucceeded("Shield");
-            Assert.Contains("Umeng.GA.Pay 1 移动通信 Shield 3 0.5", Engine.Log);
+            Assert.Contains("Umeng.GA.Pay 1 移动通信 Shield 2 0.5", Engine.Log);
             log = play.Do("key Space", "wait 3.5", "tap hud/shieldBtn", "enter FinishFlag");
             Assert.Contains("Umeng.GA.Use Shield 1 0.33", log);
             Assert.Contains("Lumos.Event 1st on: Level_1.1", log);
             Assert.Contains("Umeng.GA.FinishLevel Level_1_1", log);
-            Assert.Contains("Umeng.Analytics.onKillProcess", play.Do("quit"));
+            play.Do("load Menu", "wait 0.1");
+            Assert.Single(play.Do("quit").Split('\n'), line => line == "Umeng.Analytics.onKillProcess");
         }
 
         [Fact]

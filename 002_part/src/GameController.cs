@@ -2362,7 +2362,7 @@ public class GameController : MonoBehaviour
                 AddShieldItem(2);
                 player.OpenShield();
                 Umeng.GA.Buy(item, 2, 0.5f);
-                Umeng.GA.Pay(1, Umeng.GA.PaySource.移动通信, item, 3, 0.5f);
+                Umeng.GA.Pay(1, Umeng.GA.PaySource.移动通信, item, 2, 0.5f);
                 break;
             default:
                 break;

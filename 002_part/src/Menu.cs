@@ -2125,9 +2125,7 @@ spinning = false;
 				break;
 			case "Shield":
 				AddShieldItem(2);
-				// The shield purchase adds 2 shields but reports a quantity of 3 with a unit price
-				// of 1/2, so the analytics figures do not match the items granted.
-				Umeng.GA.Pay(1, Umeng.GA.PaySource.移动通信, item, 3, 1/2f);
+				Umeng.GA.Pay(1, Umeng.GA.PaySource.移动通信, item, 2, 1/2f);
 				break;
 			case "TimeMode":
 				UnlockTimeMode();
