@@ -15,7 +15,10 @@ namespace Tests
         public string Data { get; }
 
         public Play(string scene, Action<string> before = null, params (string key, string value)[] online)
-            : this(before, online.SelectMany(o => new[] { "--online", o.key + "=" + o.value }).Prepend(scene).ToArray()) { }
+            : this(before, Args(scene, online)) { }
+
+        static string[] Args(string scene, (string key, string value)[] online) =>
+            online.SelectMany(o => new[] { "--online", o.key + "=" + o.value }).Prepend(scene).ToArray();
 
         Play(Action<string> before, string[] args)
         {
@@ -31,16 +34,18 @@ namespace Tests
 
         /// <summary>Starts on a scene with saved data already there, as a later start of the game would.</summary>
         public static Play With(string scene, Action saved, params (string key, string value)[] online) =>
-            new Play(scene, data => { Engine.Reset(data); saved(); }, online);
+            Started(saved, Args(scene, online));
 
         /// <summary>A start on a day already played: no daily reward.</summary>
         public static Play Returning(string scene, Action saved = null, params (string key, string value)[] online) =>
-            With(scene, () =>
-            {
-                PlayerPrefs.SetInt("KeepPlayDays", 3);
-                PlayerPrefs.SetString("LastPlayDay", DateTime.Now.Date.ToShortDateString());
-                saved?.Invoke();
-            }, online);
+            With(scene, () => { PlayedToday(); saved?.Invoke(); }, online);
+
+        /// <summary>Saved data of a returning player who has already played today.</summary>
+        public static void PlayedToday()
+        {
+            PlayerPrefs.SetInt("KeepPlayDays", 3);
+            PlayerPrefs.SetString("LastPlayDay", DateTime.Now.Date.ToShortDateString());
+        }
 
         /// <summary>A level started with a quick restart: no title, no countdown, the race runs at once.</summary>
         public static Play Racing(string level, Action saved = null)

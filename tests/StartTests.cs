@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -41,8 +40,7 @@ namespace Tests
         {
             var play = Play.Started(() =>
             {
-                PlayerPrefs.SetInt("KeepPlayDays", 3);
-                PlayerPrefs.SetString("LastPlayDay", DateTime.Now.Date.ToShortDateString());
+                Play.PlayedToday();
                 PlayerPrefs.SetInt("CurrentLevel", 2);
                 PlayerPrefs.SetInt("Level_1.2Unlocked", 0);
             }, "--tv");
