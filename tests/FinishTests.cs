@@ -112,12 +112,15 @@ namespace Tests
 
             PlayerPrefs.SetInt("TimeTrial", 1);
             PlayerPrefs.SetInt("QuickRestart", 1);
+            PlayerPrefs.SetInt("TeleportItem", 1);
             play.Do("load Level_1.1", "wait 0.1");
             Assert.Null(GameObject.Find("AI1"));
             Transform ghost = GameObject.Find("Ghost(Clone)").transform;
             play.Do("wait 1");
             Assert.InRange(ghost.position.x, 7, 13);
             Assert.Equal(Time.timeSinceLevelLoad.ToString("f1"), Play.Text("hud/title"));
+            play.Do("tap hud/teleportBtn");
+            Assert.InRange(Player.position.x, 7, 13);
             play.Do("wait 3");
             Assert.Equal(30, ghost.position.x, 0);
         }

@@ -8,9 +8,8 @@ public class Youmi : MonoBehaviour
 
 	void Start()
 	{
-		// On every platform except the Windows editor, this fetches the current Android activity
-		// that receives the SDK calls.
-		if (Application.platform != RuntimePlatform.WindowsEditor) {
+		// On Android, this fetches the current activity that receives the SDK calls.
+		if (Application.platform == RuntimePlatform.Android) {
 			mJc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			mJo = mJc.GetStatic<AndroidJavaObject>("currentActivity");
 		}
@@ -18,7 +17,7 @@ public class Youmi : MonoBehaviour
 
 	public void ShowAd()
 	{
-		if (Application.platform != RuntimePlatform.WindowsEditor)
+		if (Application.platform == RuntimePlatform.Android)
 		mJo.Call("showSpot");
 	}
 

@@ -909,7 +909,6 @@ public class GameController : MonoBehaviour
                 ShowTeleportBtn();
                 break;
             case 9:
-                AddRebornItem(2);
                 Resume();
                 break;
             case 10:
@@ -1376,7 +1375,8 @@ public class GameController : MonoBehaviour
 
     public virtual void OnPayDlgCancelled()
     {
-        player.isInvincible = false;
+        if (state == GameDlgState.PayReborn)
+            player.isInvincible = false;
         isPaidReborn = false;
         payRebornDlg.Hide();
         state = GameDlgState.GameHUD;
@@ -1599,7 +1599,7 @@ public class GameController : MonoBehaviour
         for (int i = 1; i < racers.Length; i++)
         {
             if (!racers[i])
-                continue;
+                racerDistances[i] = raceLength;
             else if(racers[i].position.x > racers[0].position.x)
                 racerDistances[i] = Vector2.Distance(racers[0].position, racers[i].position);
             else

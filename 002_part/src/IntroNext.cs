@@ -57,6 +57,7 @@ public class IntroNext : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 		audio.PlayOneShot(thunderSound);
 		sceneFadeInWhite = true;
+		fadeStart = Time.time;
 		sceneFadeOutWhite = false;
 		
 		yield return new WaitForSeconds(0.1f);
@@ -66,6 +67,7 @@ public class IntroNext : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 		audio.PlayOneShot(thunderSound);
 		sceneFadeInWhite = true;
+		fadeStart = Time.time;
 		sceneFadeOutWhite = false;
 		yield return new WaitForSeconds(0.1f);
 		
@@ -74,6 +76,7 @@ public class IntroNext : MonoBehaviour
 		yield return new WaitForSeconds(0.1f);
 		audio.PlayOneShot(thunderSound);
 		sceneFadeInWhite = true;
+		fadeStart = Time.time;
 		sceneFadeOutWhite = false;
 		yield return new WaitForSeconds(0.1f);
 		

@@ -46,6 +46,8 @@ public class Plane : MonoBehaviour
     public virtual System.Collections.IEnumerator FlyAway()
     {
         float speed = 0;
+        // Update would set the bobbing height again each frame, so it stops while the platform climbs.
+        this.enabled = false;
         while (true)
         {
             // Speed rises by 100 units per second each second and caps at 100, so after one second

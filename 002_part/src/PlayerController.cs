@@ -1124,7 +1124,7 @@ public class PlayerController : MonoBehaviour
                 // 150 for 0.3 s.
                 if (groundSpeed < 5)
                 {
-                    myRigidbody.velocity = myRigidbody.velocity + (myTransform.forward * 5);
+                    myRigidbody.velocity = myRigidbody.velocity + (myTransform.right * 5);
                 }
                 audio.PlayOneShot(smallBoostSound);
                 StartCoroutine(SpeedBoost(new float[]{

@@ -212,7 +212,8 @@ namespace RollerRally
 			info.text=landingInfo;
 			// The message elastic-scales in over 1 s, stays visible 3 s from the start, then its
 			// renderer is turned off.
-			StartCoroutine(ShowLanding());
+			StopCoroutine("ShowLanding");
+			StartCoroutine("ShowLanding");
 		}
 		
 		IEnumerator ShowLanding()
